@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Object deactivates itself in Awake, so it starts hidden.
+/// </summary>
+public class DisableObject : MonoBehaviour
+{
+    void Awake()
+    {
+        gameObject.SetActive(false);
+    }
+}
