@@ -52,7 +52,7 @@ public class LevelUI : MonoBehaviour
         // single reason per scene.
         text_lose.text+=msg;
         _panelLose.SetActive(true);
-        MyAdsManager.Instance.ShowAd(MyAdsTypes.Interstitial, "intervalfail");
+        MyAdsManager.Instance.ShowAd(MyAdsTypes.INTERSTITIAL, "intervalfail");
     }
 
     public void SetVictory()
@@ -104,7 +104,7 @@ public class LevelUI : MonoBehaviour
     public void OnButtonNextLevel()
     {
 
-        MyAdsManager.Instance.ShowAd(MyAdsTypes.Interstitial, "intervalnext");
+        MyAdsManager.Instance.ShowAd(MyAdsTypes.INTERSTITIAL, "intervalnext");
         Time.timeScale = 1f;
         // The next level is the next build index, so levels must sit in consecutive order in the
         // build settings.
@@ -120,7 +120,7 @@ public class LevelUI : MonoBehaviour
     System.Collections.IEnumerator TimeOut()
     {
         yield return new WaitForSeconds(_timeFinish);
-        MyAdsManager.Instance.ShowAd(MyAdsTypes.Interstitial, "intervalsuccess");
+        MyAdsManager.Instance.ShowAd(MyAdsTypes.INTERSTITIAL, "intervalsuccess");
         _panelWin.SetActive(true);
     }
 }
