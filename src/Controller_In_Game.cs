@@ -85,8 +85,7 @@ public class Controller_In_Game : MonoBehaviour
 
     public void OnButtonMenu()
     {
-        // The time scale is not restored here, so it stays at 0 if Menu is opened from the pause
-        // panel.
+        Time.timeScale = 1f;
         SceneManager.LoadScene("Menu");
     }
 
