@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's math types (Vector2, Vector3, Quaternion, Mathf, Random, Color, Ray): a plain re-implementation for running the game's scripts without Unity.
+// Stand-in for UnityEngine's math types (Vector2, Vector3, Quaternion, Mathf, Random, Color, Ray):
+// a plain re-implementation for running the game's scripts without Unity.
 namespace UnityEngine
 {
     public struct Vector2
@@ -56,8 +57,6 @@ namespace UnityEngine
             if (fm < 1e-5f || tm < 1e-5f) return 0f;
             return System.MathF.Acos(Mathf.Clamp(Dot(from, to) / (fm * tm), -1f, 1f)) * Mathf.Rad2Deg;
         }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
         public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
@@ -177,7 +176,6 @@ namespace UnityEngine
         public const float Rad2Deg = 180f / PI;
 
         public static float Abs(float f) => System.Math.Abs(f);
-        public static int Abs(int i) => System.Math.Abs(i);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
@@ -188,8 +186,6 @@ namespace UnityEngine
         public static float Sin(float f) => System.MathF.Sin(f);
         public static float Cos(float f) => System.MathF.Cos(f);
         public static float Atan2(float y, float x) => System.MathF.Atan2(y, x);
-        public static float Asin(float f) => System.MathF.Asin(f);
-        public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
     }
 
     public static class Random
@@ -198,7 +194,6 @@ namespace UnityEngine
         public static void InitState(int seed) => generator = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-        public static float value => (float)generator.NextDouble();
     }
 
     public struct Color
@@ -210,7 +205,6 @@ namespace UnityEngine
         public static Color red => new(1f, 0f, 0f, 1f);
         public static Color yellow => new(1f, 0.92f, 0.016f, 1f);
         public static Color white => new(1f, 1f, 1f, 1f);
-        public static Color black => new(0f, 0f, 0f, 1f);
 
         public static bool operator ==(Color p, Color q) => p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
         public static bool operator !=(Color p, Color q) => !(p == q);
