@@ -12,7 +12,8 @@ public class ImageLoadRotator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Issued once per frame, so the turning speed follows the frame rate.
-        iTween.RotateBy(img, new Vector3(0, 0, 20), 0);
+        // Issued once per frame, 20 degrees each (RotateBy counts full turns), so the turning
+        // speed follows the frame rate.
+        iTween.RotateBy(img, new Vector3(0, 0, 20f / 360f), 0);
     }
 }

@@ -36,6 +36,6 @@ public class ItemRotator : MonoBehaviour
     {
         // Scaling by deltaTime makes speed degrees per second; 120 at a 0.02 s frame turns 2.4
         // degrees.
-        this.transform.Rotate(vec * Time.deltaTime * speed);
+        this.transform.Rotate(vec * Time.deltaTime * speed, Space.World);
     }
 }

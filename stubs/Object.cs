@@ -298,6 +298,12 @@ namespace UnityEngine
         }
     }
 
+    public enum Space
+    {
+        World,
+        Self
+    }
+
     public class Transform : Component, IEnumerable
     {
         private Vector3 lp;
@@ -396,6 +402,18 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             lr = lr * Quaternion.Euler(eulers);
+        }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            if (relativeTo == Space.World)
+            {
+                rotation = Quaternion.Euler(eulers) * rotation;
+            }
+            else
+            {
+                Rotate(eulers);
+            }
         }
 
         public void Rotate(float x, float y, float z)
