@@ -193,11 +193,18 @@ public class PropTests : SceneTest
     }
 
     [Fact]
-    public void ItemRotator_turns_speed_degrees_a_second_and_DisableObject_hides()
+    public void ItemRotator_turns_speed_degrees_a_second_about_the_world_axis_spinner_turns_and_DisableObject_hides()
     {
+        var spinner = Make<ImageLoadRotator>("Spinner").transform;
+        Host.Step();
+        Assert.InRange(spinner.rotation.eulerAngles.z, 1, 89);
         var r = Make<ItemRotator>("Item");
+        var tilted = Make<ItemRotator>("Tilted").transform;
+        tilted.rotation = Quaternion.Euler(0, 0, 90);
+        Host.Set(tilted.GetComponent<ItemRotator>(), "direction", 1);
         Host.Run(0.5f);
         Assert.Equal(60, r.transform.rotation.eulerAngles.x, 1);
+        Assert.True(Vector3.Distance(Quaternion.Euler(0, 60, 0) * Vector3.forward, tilted.forward) < 0.01f, tilted.forward.ToString());
         Assert.False(new GameObject("Hint", typeof(DisableObject)).activeSelf);
     }
 
