@@ -32,10 +32,11 @@ public class HPPlayer : MonoBehaviour {
     // Update is called once per frame
     void Update() {
 
-        // Sounds are requested only while a FirstPersonController was found.
-        if (_FPC)
+        // Sounds are requested only while a FirstPersonController was found: steps while moving, the
+        // jump on the Jump press.
+        if (_FPC && (CnControls.CnInputManager.GetAxis("Horizontal") != 0 || CnControls.CnInputManager.GetAxis("Vertical") != 0))
             calvolor.services.ServiceManager.GetInstance().GetService<calvolor.services.AudioService>().PlaySound(true, "Step", false, _stepSounds);
-        if (_FPC)
+        if (_FPC && CnControls.CnInputManager.GetButtonDown("Jump"))
             calvolor.services.ServiceManager.GetInstance().GetService<calvolor.services.AudioService>().PlaySound(true, "Jump", false, _jumpSounds);
 
         _currHP = _hp;

@@ -160,8 +160,10 @@ public class NPCAI : MonoBehaviour {
     IEnumerator StayOnNoise()
     {
         yield return new WaitForSeconds(2);
-        // Returns to the waypoint chosen before the noise; stoppingDistance stays at its last set
-        // value.
+        // Returns to the waypoint chosen before the noise, unless a chase has begun meanwhile;
+        // stoppingDistance stays at its last set value.
+        if (state != State.NoiseResponse)
+            yield break;
         agent.SetDestination(targets[ind_point].position);
         state = State.MovingAround;
     }

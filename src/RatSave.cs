@@ -100,13 +100,14 @@ public class RatSave : MonoBehaviour
 
     private void OnCollisionEnter(Collision collisionInfo)
     {
-        if (collisionInfo.gameObject.CompareTag("Dead Rat") || CnInputManager.GetButtonDown("Fire1"))
+        if (collisionInfo.gameObject.CompareTag("Dead Rat") && CnInputManager.GetButtonDown("Fire1"))
         {
             if (CnInputManager.GetButtonDown("Fire1"))
                 {
                     target.parent = transform;
                     target.localPosition = new Vector3(0f, 0.5f, 0f);
                     target.localRotation = Quaternion.Euler(0f, 90f, 180f);
+                    isCarrying = true;
                 }
         }
     }
@@ -114,9 +115,8 @@ public class RatSave : MonoBehaviour
     private void OnCollisionExit(Collision collisionInfo)
     {
         print("OnCollisionExit dead rat");
-        // Re-parents the target at this offset whenever a dead rat stops touching, whether or not
-        // it is being carried.
-        if (collisionInfo.gameObject.CompareTag("Dead Rat"))
+        // Re-parents the target at this offset when a dead rat stops touching while it is carried.
+        if (collisionInfo.gameObject.CompareTag("Dead Rat") && isCarrying)
         {
             target.parent = transform;
             target.localPosition = new Vector3(0f, 0.5f, 0f);

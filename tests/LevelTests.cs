@@ -82,8 +82,12 @@ public class LevelTests : SceneTest
         Host.Set(save, "target", body);
         Host.Set(save, "_controller", c);
         CnInputManager.SetButton("Fire1", true); Host.Run(0.1f);
-        Assert.False(save.IsCarrying || checks[1].activeSelf || rat.is_disabled);
+        Assert.False(save.IsCarrying || checks[1].activeSelf || rat.is_disabled || body.parent == rat.transform);
         CnInputManager.SetButton("Fire1", false);
+        body.gameObject.AddComponent<BoxCollider>().tag = "Dead Rat";
+        rat.transform.position = Vector3.right * 5; Host.Step();
+        rat.transform.position = Vector3.zero; Host.Step();
+        Assert.NotEqual(rat.transform, body.parent);
         rat.transform.position = Vector3.right * 5; Host.Step();
         Assert.True(btn.interactable);
         CnInputManager.SetButton("Fire1", true); Host.Step();
@@ -165,6 +169,8 @@ public class LevelTests : SceneTest
         new GameObject("Player", typeof(FirstPersonController)).tag = "Player";
         Host.Step();
         var sounds = Get<Dictionary<string, AudioSource>>(audio, "sound_sources");
+        Assert.Empty(sounds);
+        CnInputManager.SetAxis("Vertical", 1); CnInputManager.SetButton("Jump", true); Host.Step();
         Assert.Equal("step jump", sounds["Step"].clip.name + " " + sounds["Jump"].clip.name);
         hp.HP = 50; Host.Step();
         Assert.True(Get<Text>(hp, "_hpText").text == "HP: 50/100" && Get<Image>(hp, "_hpBar").fillAmount == 0.5f && !wl.Dead);
