@@ -133,15 +133,16 @@ public class EatingController : MonoBehaviour {
     num_picked_items4>=num_topick_items4;
     }
     /// <summary>
-    /// Spawn points are shuffled only within consecutive groups of max_points_int, so each group
-    /// keeps its own points; with 2, points 0-1 swap with each other, as do 2-3, and so on.
+    /// Spawn points are shuffled only within consecutive groups of points_int, so each group keeps
+    /// its own points; with 4, any of points 0-3 can move into the first max_points_int places,
+    /// which are the ones spawned at.
     /// </summary>
     private void Reshuffle() {
-        int length=spawn_points.Length/max_points_int;
+        int length=spawn_points.Length/points_int;
         for(int indn=0;indn<length;indn++) {
             for(int in5=0;in5<max_points_int/2;in5++) {
-                int in1=Random.Range(max_points_int*indn,max_points_int*(indn+1));
-                int in2=Random.Range(max_points_int*indn,max_points_int*(indn+1));
+                int in1=Random.Range(points_int*indn,points_int*(indn+1));
+                int in2=Random.Range(points_int*indn,points_int*(indn+1));
                 Transform tr=spawn_points[in1];
                 spawn_points[in1]=spawn_points[in2];
                 spawn_points[in2]=tr;

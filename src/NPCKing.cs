@@ -115,8 +115,8 @@ public class NPCKing : MonoBehaviour {
     {
         float dist = agent.remainingDistance;
         // Needs an exact zero remaining distance on a complete path, stricter than NPCAI's
-        // stopping distance test.
-        return dist != Mathf.Infinity && agent.pathStatus == NavMeshPathStatus.PathComplete && agent.remainingDistance == 0;
+        // stopping distance test; while a new path is pending the old distance does not count.
+        return dist != Mathf.Infinity && !agent.pathPending && agent.pathStatus == NavMeshPathStatus.PathComplete && agent.remainingDistance == 0;
     }
 
     void SetLoc()

@@ -138,7 +138,7 @@ public class PlayerControlTPS : MonoBehaviour
 
     public void Jump()
     {
-        if (_currTime >= _maxTime)
+        if (_currTime >= _maxTime && GetJump())
         {
             //анимация прыжка - если мы еще НЕ прыгаем!
             _jump = true;

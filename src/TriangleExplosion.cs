@@ -75,7 +75,10 @@ public class TriangleExplosion : MonoBehaviour {
                 // The force origin sits up to 0.5 units off the centre and only at or above it, so
                 // pieces fly upward and apart in varied directions.
                 GO.AddComponent<Rigidbody>().AddExplosionForce(Random.Range(300,500),p,5);
-                Destroy(GO,Random.Range(0.0f,5.0f));
+                // The runtime mesh is not freed with its object, so it goes at the same time.
+                float life=Random.Range(0.0f,5.0f);
+                Destroy(GO,life);
+                Destroy(mesh,life);
             }
         }
         // The original is hidden even when not destroyed, which leaves only the pieces visible.

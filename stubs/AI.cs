@@ -16,6 +16,8 @@ namespace UnityEngine.AI
         private Vector3 destination;
 
         public float remainingDistance => has_destination ? Vector3.Distance(transform.position, destination) : Mathf.Infinity;
+        // Paths are straight lines found at once, so none is ever pending.
+        public bool pathPending => false;
         public NavMeshPathStatus pathStatus => has_destination ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
 
         public bool SetDestination(Vector3 target)

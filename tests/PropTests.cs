@@ -14,6 +14,7 @@ public class PropTests : SceneTest
         Ground();
         var p = new GameObject("Player", typeof(Animator), typeof(BoxCollider), typeof(PlayerControlTPS)).GetComponent<PlayerControlTPS>();
         p.transform.position = Vector3.up / 2;
+        p.gameObject.layer = 8;
         Host.Set(p, "_rotate", At("Model", default));
         return p;
     }

@@ -181,7 +181,7 @@ public class RatTests : SceneTest
     public void Eating_level_spawns_two_of_each_eats_counts_and_wins()
     {
         Level();
-        Assert.True(new[] { 0, 1, 4, 5, 8, 9, 12, 13 }.Select(i => points[i].position).ToHashSet().SetEquals(Items.Select(i => i.transform.position)));
+        Assert.Equal("0 0 4 4 8 8 12 12", string.Join(" ", Items.Select(i => i.transform.position).Distinct().Select(p => p.z).OrderBy(z => z)));
         Assert.Equal(new[] { 2, 2, 2, 2 }, Items.GroupBy(i => i.type).Select(g => g.Count()));
         Eat(T.Bread);
         Assert.Equal("1 / 2", texts[0].text);
