@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using calvolor.services;
 using UnityEngine;
 using UnityEngine.UI;
-using Img = UnityEngine.UI.Image;
 
 /// <summary>
 /// Fills a meter while watchers see the rat, starts the hunt at full, and ends it when the meter
@@ -12,7 +11,7 @@ using Img = UnityEngine.UI.Image;
 public class DetectionController : MonoBehaviour
 {
     [SerializeField]
-    private Img detec_line;
+    private Image detec_line;
     [SerializeField]
     private Text detec_text;
     

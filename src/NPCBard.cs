@@ -39,7 +39,7 @@ public class NPCBard : MonoBehaviour {
         {
             // Blinks every 10 seconds; the interval is read each loop, so changing time_blink
             // applies from the next wait.
-            yield return new WaitForSeconds((float)time_blink);
+            yield return new WaitForSeconds(time_blink);
             animator.SetTrigger("Blink");
         }
     }

@@ -68,7 +68,7 @@ public class PlayerControlTPS : MonoBehaviour
         {
             // Before the first jump the timer is held at _maxTime, so a jump is allowed at once.
             // After that _time stays false and the timer counts from 0.
-            _currTime = 2f;
+            _currTime = _maxTime;
         }
 
     }
