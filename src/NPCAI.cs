@@ -171,7 +171,6 @@ public class NPCAI : MonoBehaviour {
     void UpdateChasingRat()
     {
         agent.SetDestination(rat_target);
-        Vector3 dist = transform.position - rat_target;
         float dist_val = Vector3.Distance(transform.position, rat_target);
         if (detection.was_in_view)
         {

@@ -34,7 +34,6 @@ public class OrbitCamera : MonoBehaviour
 	/// </summary>
 	void LateUpdate ()
 	{
-		Vector3 position = this.transform.position;
 		if(target.accel.is_acceled==true)
 		{
 			transform.localPosition = Vector3.MoveTowards(transform.localPosition, _accel_offset, speed*Time.deltaTime);

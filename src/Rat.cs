@@ -69,7 +69,6 @@ public class Rat : MonoBehaviour
     void Start()
     {
         _vertSpeed = minFall;
-        var anim = this.GetComponent<Animation>();
         _current_move_speed = moveSpeed;
         _ratSave = this.GetComponent<RatSave>();
         _charController = GetComponent<CharacterController>();

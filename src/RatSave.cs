@@ -26,7 +26,6 @@ public class RatSave : MonoBehaviour
 
     void Start()
     {
-        var q = this.transform.rotation;
         this.rat_movement = GetComponent<Rat>();
         this.save_btn.interactable = false;
         // target must have a parent, because the controller receives the target's parent.
